@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class DontDestroy : MonoBehaviour {
+
+	private void Awake() {
+		DontDestroyOnLoad(this);
+	}
+	
+	private void OnLevelWasLoaded() {
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class FirePuzzle : Puzzle
+{
+    protected void Awake()
+    {
+
+    }
+}

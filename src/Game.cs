@@ -1,0 +1,4 @@
+public static class Game {
+    public static bool Paused;
+    public static string Version = "1.0";
+}

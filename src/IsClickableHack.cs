@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class IsClickableHack : MonoBehaviour
+{
+
+	private void Start()
+	{
+		GetComponent<SpineAnimationTrigger>().IsClickable = true;
+	}
+}
