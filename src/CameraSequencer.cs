@@ -44,7 +44,7 @@ public class CameraSequencer : Aspect {
         yield return Utility.Yielders.WaitForSeconds(0.5f);
 
         _physicsRaycaster.enabled = false;
-        GetComponent<Rigidbody2D>().isKinematic = true;
+        GetComponent<Rigidbody>().isKinematic = true;
         GetComponent<PhysicsInputRotation>().enabled = false;
         GetComponentInChildren<CameraZoom>().enabled = false;
 

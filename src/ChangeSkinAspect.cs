@@ -1,4 +1,3 @@
-using Spine.Unity.AttachmentTools;
 using UnityEngine;
 using Spine.Unity;
 

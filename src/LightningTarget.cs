@@ -1,0 +1,6 @@
+public interface LightningTarget
+{
+    bool WasActivated { get; set; }
+
+    void Strike();
+}
