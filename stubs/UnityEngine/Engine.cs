@@ -148,6 +148,14 @@ namespace UnityEngine
             }
             c.wait = c.routine.Current;
             c.frame = Time.frameCount;
+            if (c.wait is IEnumerator nested)
+            {
+                var inner = new Coroutine { owner = c.owner, routine = nested, parent = c };
+                c.wait = inner;
+                coroutines.Add(inner);
+                Advance(inner);
+                return;
+            }
             if (c.wait is WaitForSeconds w)
                 c.resume = Time.time + w.seconds;
             if (c.wait is Coroutine child)
