@@ -155,7 +155,7 @@ public class Lightning : MonoBehaviour {
 	private bool IsWithinAngleRange(Vector3 target, float angleRange) {
 		float cosHalfAngle = Mathf.Cos(angleRange / 2.0f * Mathf.Deg2Rad);
 
-		return cosHalfAngle <= Vector3.Dot(transform.position.normalized, target.SetZ(0.0f).normalized);
+		return cosHalfAngle <= Vector3.Dot(transform.position.SetZ(0.0f).normalized, target.SetZ(0.0f).normalized);
 	}
 
 	private void OnDrawGizmosSelected() {

@@ -31,11 +31,11 @@ public class WorldTests : GameTest
         return Add<CloudManager>(Obj("Clouds"), "_cloudPrefab", cloud, "_maxCloudCount", max);
     }
 
-    private Cloud RisenCloud()
+    private Cloud RisenCloud(float z = 0)
     {
         CloudManager manager = Clouds();
         Host.Step();
-        manager.SpawnCloud(new Vector3(0, 30, 0));
+        manager.SpawnCloud(new Vector3(0, 30, z));
         Run(1.5f);
         return manager.GetComponentInChildren<Cloud>();
     }
@@ -217,7 +217,7 @@ public class WorldTests : GameTest
         Add<Camera>(Obj("Camera")).tag = "MainCamera";
         Plant plant = Plant("Plant", 100, out _);
         Plant far = Plant("Far", 170, out _);
-        Cloud cloud = RisenCloud();
+        Cloud cloud = RisenCloud(z: 40);
         plant.OnPhaseAction();
         far.OnPhaseAction();
         Run(0.6f);
