@@ -182,3 +182,20 @@ public class PhaseTests : GameTest
         Assert.Equal(3, Logs.FindAll(l => l.StartsWith("Error") && l.Contains("Seachstring: Nothing")).Count);
     }
 }
+
+public class ExampleTests : GameTest
+{
+    [Fact]
+    public void TheStartGrowsTheFirstPhase()
+    {
+        var output = new System.IO.StringWriter();
+        System.Console.SetOut(output);
+        System.Console.SetIn(new System.IO.StringReader("wait 3\ntap Ocean 0 29\nwait 3\ntap Cloud(Clone)\nwait 1\ntap Cloud(Clone)\nwait 6\n"));
+        Program.Main();
+        System.Console.SetOut(new System.IO.StreamWriter(System.Console.OpenStandardOutput()) { AutoFlush = true });
+        string[] lines = output.ToString().Split('\n');
+        Assert.Contains("> level Main, phase 0, clouds 0", lines);
+        Assert.Contains("> level Main, phase 0, clouds 1", lines);
+        Assert.Equal("> level Main, phase 1, clouds 1", System.Array.FindLast(lines, l => l.StartsWith(">")));
+    }
+}

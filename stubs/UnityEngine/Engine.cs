@@ -412,7 +412,7 @@ namespace UnityEngine
                 {
                     bool ours = t.Assembly == typeof(Engine).Assembly;
                     bool serialized = f.IsPublic || f.IsDefined(typeof(SerializeField));
-                    if (!f.IsNotSerialized && !f.IsInitOnly && (ours || (serialized && Serializable(f.FieldType))))
+                    if (!f.IsDefined(typeof(NonSerializedAttribute)) && !f.IsInitOnly && (ours || (serialized && Serializable(f.FieldType))))
                         yield return f;
                 }
             }
