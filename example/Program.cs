@@ -2,6 +2,7 @@
 // Commands on standard input: "wait SECONDS" and "tap NAME [X Y]" (X Y: the world point tapped).
 using System;
 using System.Globalization;
+using System.Linq;
 using Stubs;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -52,7 +53,9 @@ public static class Program
     private static void Status()
     {
         PhaseManager phases = Host.Find("PhaseManager")?.GetComponent<PhaseManager>();
-        Console.WriteLine("> level " + Host.LoadedLevel + ", phase " + (phases != null ? phases.CurrentPhaseIndex.ToString() : "-") + ", clouds " + Cloud.Count);
+        Cloud[] clouds = Host.Find("Clouds")?.GetComponentsInChildren<Cloud>() ?? new Cloud[0];
+        string sky = string.Join(", ", clouds.Select(c => c.CurrentState + " at height " + c.GetComponent<Orbit>().Height.ToString("F1", CultureInfo.InvariantCulture)));
+        Console.WriteLine("> level " + Host.LoadedLevel + ", phase " + (phases != null ? phases.CurrentPhaseIndex.ToString() : "-") + ", clouds " + clouds.Length + (sky.Length > 0 ? ": " + sky : ""));
     }
 
     private static T Add<T>(GameObject go, params object[] fields) where T : Component

@@ -195,7 +195,7 @@ public class ExampleTests : GameTest
         System.Console.SetOut(new System.IO.StreamWriter(System.Console.OpenStandardOutput()) { AutoFlush = true });
         string[] lines = output.ToString().Split('\n');
         Assert.Contains("> level Main, phase 0, clouds 0", lines);
-        Assert.Contains("> level Main, phase 0, clouds 1", lines);
-        Assert.Equal("> level Main, phase 1, clouds 1", System.Array.FindLast(lines, l => l.StartsWith(">")));
+        Assert.Contains(lines, l => l.StartsWith("> level Main, phase 0, clouds 1: Rain at height 6"));
+        Assert.StartsWith("> level Main, phase 1, clouds 1: Storm at height ", System.Array.FindLast(lines, l => l.StartsWith(">")));
     }
 }
