@@ -25,11 +25,6 @@ namespace UnityEngine
         }
     }
 
-    public class Rigidbody2D : Component
-    {
-        public bool isKinematic;
-    }
-
     // A box: centre at transform.TransformPoint(center), size scaled with the transform.
     public class Collider : Component
     {

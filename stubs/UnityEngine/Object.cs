@@ -23,7 +23,6 @@ namespace UnityEngine
         public static bool operator !=(Object a, Object b) { return !(a == b); }
         public override bool Equals(object other) { return ReferenceEquals(this, other) || (other == null && destroyed); }
         public override int GetHashCode() { return base.GetHashCode(); }
-        public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
         public static T Instantiate<T>(T original) where T : Object { return Engine.Instantiate(original, null, null); }
 
@@ -207,7 +206,7 @@ namespace UnityEngine
         }
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         [NonSerialized] internal Transform parentT;
         [NonSerialized] internal readonly List<Transform> children = new List<Transform>();
@@ -222,7 +221,6 @@ namespace UnityEngine
         public int childCount { get { return children.Count; } }
         public Transform root { get { return parentT == null ? this : parentT.root; } }
         public Transform GetChild(int index) { return children[index]; }
-        public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
 
         public Vector3 position
         {
