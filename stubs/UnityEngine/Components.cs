@@ -32,13 +32,15 @@ namespace UnityEngine
         public Vector3 center;
         public Vector3 size = Vector3.one;
 
-        internal bool Overlaps(Collider other)
+        internal bool Overlaps(Collider other) { return Boxes(this, center, size, other, other.center, other.size, true); }
+
+        internal static bool Boxes(Component one, Vector3 centerA, Vector3 sizeA, Component other, Vector3 centerB, Vector3 sizeB, bool depth)
         {
-            Vector3 a = transform.TransformPoint(center), b = other.transform.TransformPoint(other.center);
-            Vector3 ea = Vector3.Scale(size, transform.lossyScale), eb = Vector3.Scale(other.size, other.transform.lossyScale);
+            Vector3 a = one.transform.TransformPoint(centerA), b = other.transform.TransformPoint(centerB);
+            Vector3 ea = Vector3.Scale(sizeA, one.transform.lossyScale), eb = Vector3.Scale(sizeB, other.transform.lossyScale);
             return Math.Abs(a.x - b.x) * 2 < Math.Abs(ea.x) + Math.Abs(eb.x)
                 && Math.Abs(a.y - b.y) * 2 < Math.Abs(ea.y) + Math.Abs(eb.y)
-                && Math.Abs(a.z - b.z) * 2 < Math.Abs(ea.z) + Math.Abs(eb.z);
+                && (!depth || Math.Abs(a.z - b.z) * 2 < Math.Abs(ea.z) + Math.Abs(eb.z));
         }
     }
 
@@ -47,13 +49,7 @@ namespace UnityEngine
         public Vector2 offset;
         public Vector2 size = new Vector2(1, 1);
 
-        internal bool Overlaps(Collider2D other)
-        {
-            Vector3 a = transform.TransformPoint(offset), b = other.transform.TransformPoint(other.offset);
-            Vector3 ea = Vector3.Scale(size, transform.lossyScale), eb = Vector3.Scale(other.size, other.transform.lossyScale);
-            return Math.Abs(a.x - b.x) * 2 < Math.Abs(ea.x) + Math.Abs(eb.x)
-                && Math.Abs(a.y - b.y) * 2 < Math.Abs(ea.y) + Math.Abs(eb.y);
-        }
+        internal bool Overlaps(Collider2D other) { return Collider.Boxes(this, offset, size, other, other.offset, other.size, false); }
     }
 
     public class Camera : Behaviour

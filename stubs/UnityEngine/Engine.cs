@@ -110,9 +110,10 @@ namespace UnityEngine
 
         internal static void Load()
         {
-            foreach (GameObject go in SceneObjects().Where(g => !g.live).ToArray())
+            GameObject[] fresh = SceneObjects().Where(g => !g.live).ToArray();
+            foreach (GameObject go in fresh)
                 go.live = true;
-            foreach (GameObject go in SceneObjects().ToArray())
+            foreach (GameObject go in fresh)
             {
                 foreach (MonoBehaviour mb in go.components.OfType<MonoBehaviour>().ToArray())
                 {
