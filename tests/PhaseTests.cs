@@ -123,6 +123,7 @@ public class PhaseTests : GameTest
         help.ShowHint();
         Assert.Equal(2, pool.Count);
         Assert.Equal(pinned.HighlightAttachPoint, pool[0].transform.parent);
+        Assert.True(pool[0].activeSelf && pool[0].GetComponent<ParticleSystem>().isPlaying);
     }
 
     [Fact]

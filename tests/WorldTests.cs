@@ -31,11 +31,11 @@ public class WorldTests : GameTest
         return Add<CloudManager>(Obj("Clouds"), "_cloudPrefab", cloud, "_maxCloudCount", max);
     }
 
-    private Cloud RisenCloud(float z = 0)
+    private Cloud RisenCloud(float z = 0, float angle = 90)
     {
         CloudManager manager = Clouds();
         Host.Step();
-        manager.SpawnCloud(new Vector3(0, 30, z));
+        manager.SpawnCloud(((Vector3)Utility.GetPositionFromAngle(angle, 30)).SetZ(z));
         Run(1.5f);
         return manager.GetComponentInChildren<Cloud>();
     }
@@ -134,9 +134,9 @@ public class WorldTests : GameTest
     [Fact]
     public void RainGrowsPlants()
     {
-        Cloud cloud = RisenCloud();
-        Plant plant = Plant("Plant", 90, out SpineAnimationTrigger trigger);
-        GameObject shore = Obj("Shore", null, new Vector3(0, 35, 0));
+        Cloud cloud = RisenCloud(angle: 0);
+        Plant plant = Plant("Plant", 0, out SpineAnimationTrigger trigger);
+        GameObject shore = Obj("Shore", null, new Vector3(35, 0, 0));
         Add<Collider2D>(shore, "size", new Vector2(4, 4));
         OceanTriggerAspect oceanTrigger = Add<OceanTriggerAspect>(shore);
         var solved = new List<Aspect>();
@@ -337,7 +337,6 @@ public class WorldTests : GameTest
         Assert.Equal(1, solved);
 
         volcano.OnPhaseAction();
-        audio.Stop();
         Host.Tap(go, new PointerEventData());
         Assert.False(particles.isPlaying || audio.isPlaying || audio.enabled);
         Assert.Equal("Idle", Playing(skeleton));

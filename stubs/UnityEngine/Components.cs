@@ -36,11 +36,24 @@ namespace UnityEngine
 
         internal static bool Boxes(Component one, Vector3 centerA, Vector3 sizeA, Component other, Vector3 centerB, Vector3 sizeB, bool depth)
         {
-            Vector3 a = one.transform.TransformPoint(centerA), b = other.transform.TransformPoint(centerB);
-            Vector3 ea = Vector3.Scale(sizeA, one.transform.lossyScale), eb = Vector3.Scale(sizeB, other.transform.lossyScale);
-            return Math.Abs(a.x - b.x) * 2 < Math.Abs(ea.x) + Math.Abs(eb.x)
-                && Math.Abs(a.y - b.y) * 2 < Math.Abs(ea.y) + Math.Abs(eb.y)
-                && (!depth || Math.Abs(a.z - b.z) * 2 < Math.Abs(ea.z) + Math.Abs(eb.z));
+            Vector3 d = one.transform.TransformPoint(centerA) - other.transform.TransformPoint(centerB);
+            Vector3 ea = Vector3.Scale(sizeA, one.transform.lossyScale) * 0.5f, eb = Vector3.Scale(sizeB, other.transform.lossyScale) * 0.5f;
+            Vector3[] axes = { AxisXY(one, new Vector3(1, 0, 0)), AxisXY(one, Vector3.up), AxisXY(other, new Vector3(1, 0, 0)), AxisXY(other, Vector3.up) };
+            foreach (Vector3 n in axes)
+            {
+                float reach = Math.Abs(ea.x * Vector3.Dot(axes[0], n)) + Math.Abs(ea.y * Vector3.Dot(axes[1], n))
+                    + Math.Abs(eb.x * Vector3.Dot(axes[2], n)) + Math.Abs(eb.y * Vector3.Dot(axes[3], n));
+                if (Math.Abs(Vector3.Dot(d, n)) >= reach)
+                    return false;
+            }
+            return !depth || Math.Abs(d.z) < Math.Abs(ea.z) + Math.Abs(eb.z);
+        }
+
+        // Boxes turn about z in this game: a box's own x and y axes, flattened onto the xy plane.
+        private static Vector3 AxisXY(Component c, Vector3 axis)
+        {
+            Vector3 v = c.transform.rotation * axis;
+            return new Vector3(v.x, v.y, 0f).normalized;
         }
     }
 
@@ -163,5 +176,11 @@ namespace UnityEngine
         public void Play() { isPlaying = true; }
         public void Stop() { isPlaying = false; }
         public void Pause() { isPlaying = false; }
+
+        internal override void Refresh()
+        {
+            if (!enabled)
+                Stop();
+        }
     }
 }

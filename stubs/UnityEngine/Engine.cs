@@ -96,6 +96,8 @@ namespace UnityEngine
             foreach (GameObject g in Tree(go).Where(x => x.live))
             {
                 bool active = g.activeInHierarchy;
+                foreach (ParticleSystem p in g.components.OfType<ParticleSystem>())
+                    p.isPlaying = active;
                 foreach (MonoBehaviour mb in g.components.OfType<MonoBehaviour>().ToArray())
                 {
                     if (active && g.activeInHierarchy)

@@ -165,8 +165,10 @@ namespace UnityEngine
         public bool enabled
         {
             get { return _enabled; }
-            set { _enabled = value; (this as MonoBehaviour)?.Refresh(); }
+            set { _enabled = value; Refresh(); }
         }
+
+        internal virtual void Refresh() { }
 
         public bool isActiveAndEnabled { get { return _enabled && gameObject.activeInHierarchy; } }
     }
@@ -175,7 +177,7 @@ namespace UnityEngine
     {
         [NonSerialized] internal bool awoken, started, sentEnable;
 
-        internal void Refresh()
+        internal override void Refresh()
         {
             bool now = awoken && enabled && !destroyed && gameObject.activeInHierarchy;
             if (now != sentEnable)
