@@ -7,6 +7,7 @@ using Stubs;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using static Stubs.Host;
 
 public static class Program
 {
@@ -56,14 +57,6 @@ public static class Program
         Cloud[] clouds = Host.Find("Clouds")?.GetComponentsInChildren<Cloud>() ?? new Cloud[0];
         string sky = string.Join(", ", clouds.Select(c => c.CurrentState + " at height " + c.GetComponent<Orbit>().Height.ToString("F1", CultureInfo.InvariantCulture)));
         Console.WriteLine("> level " + Host.LoadedLevel + ", phase " + (phases != null ? phases.CurrentPhaseIndex.ToString() : "-") + ", clouds " + clouds.Length + (sky.Length > 0 ? ": " + sky : ""));
-    }
-
-    private static T Add<T>(GameObject go, params object[] fields) where T : Component
-    {
-        T component = go.GetComponent<T>() ?? go.AddComponent<T>();
-        for (int i = 0; i < fields.Length; i += 2)
-            Host.Set(component, (string)fields[i], fields[i + 1]);
-        return component;
     }
 
     private static GameObject Child(string name, GameObject parent, Vector3 localPosition = default)

@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.UI;
 using Xunit;
+using static Stubs.Host;
 
 public class AmbientTests : GameTest
 {

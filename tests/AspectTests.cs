@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityStandardAssets.ImageEffects;
 using Xunit;
+using static Stubs.Host;
 
 public class AspectTests : GameTest
 {

@@ -1,9 +1,8 @@
-using System;
 using System.Collections.Generic;
-using System.Reflection;
 using Stubs;
 using UnityEngine;
 using Xunit;
+using static Stubs.Host;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
@@ -28,26 +27,6 @@ public abstract class GameTest
         return go;
     }
 
-    /// <summary> The component on go (added when missing), with inspector values given as name, value pairs. </summary>
-    protected static T Add<T>(GameObject go, params object[] fields) where T : Component
-    {
-        T component = go.GetComponent<T>() ?? go.AddComponent<T>();
-        for (int i = 0; i < fields.Length; i += 2)
-            Host.Set(component, (string)fields[i], fields[i + 1]);
-        return component;
-    }
-
-    protected static T Field<T>(object target, string name)
-    {
-        for (Type t = target.GetType(); t != null; t = t.BaseType)
-        {
-            FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-            if (f != null)
-                return (T)f.GetValue(target);
-        }
-        throw new ArgumentException(name);
-    }
-
     /// <summary> A SkeletonAnimation whose animations all last the given seconds. </summary>
     protected static SkeletonAnimation Skeleton(GameObject go, float duration, params string[] animations)
     {
@@ -61,6 +40,4 @@ public abstract class GameTest
     {
         return skeleton.state.GetCurrent(0)?.Animation.Name;
     }
-
-    protected static void Run(float seconds) { Host.Run(seconds); }
 }

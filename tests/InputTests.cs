@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
+using static Stubs.Host;
 
 public class InputTests : GameTest
 {

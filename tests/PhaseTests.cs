@@ -4,6 +4,7 @@ using UnityEngine.Audio;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using Xunit;
+using static Stubs.Host;
 
 public class PhaseTests : GameTest
 {

@@ -3,6 +3,7 @@ using Stubs;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
+using static Stubs.Host;
 
 public class WorldTests : GameTest
 {
@@ -74,9 +75,9 @@ public class WorldTests : GameTest
         Assert.Equal(1, Cloud.Count);
         Assert.Same(manager.transform, first.transform.parent);
         Assert.InRange(first.transform.position.z, -10f, 30f);
-        Assert.Same(first.GetComponent<SkeletonAnimation>(), Field<SkeletonAnimation>(first, "_skeletonAnimation"));
-        Assert.Same(first.GetComponent<AudioTrigger>(), Field<AudioTrigger>(first, "_rainTrigger"));
-        Assert.Same(first.GetComponentInChildren<Rain>(), Field<Cloud.State[]>(first, "_states")[1].Behaviour);
+        Assert.Same(first.GetComponent<SkeletonAnimation>(), Get<SkeletonAnimation>(first, "_skeletonAnimation"));
+        Assert.Same(first.GetComponent<AudioTrigger>(), Get<AudioTrigger>(first, "_rainTrigger"));
+        Assert.Same(first.GetComponentInChildren<Rain>(), Get<Cloud.State[]>(first, "_states")[1].Behaviour);
         Host.Step();
         Assert.False(first.GetComponent<Collider>().enabled);
 
@@ -207,7 +208,7 @@ public class WorldTests : GameTest
         Assert.Equal(new[] { 0, 1 }, calls);
         Assert.True(flames.activeSelf && fire.WasActivated && solved);
         Assert.True(fireSound.isPlaying);
-        Assert.Equal(WalkerAI.State.WalkToTarget, Field<WalkerAI.State>(walker, "_currentState"));
+        Assert.Equal(WalkerAI.State.WalkToTarget, Get<WalkerAI.State>(walker, "_currentState"));
         Assert.Equal(0f, lightning.GetComponent<Light>().intensity);
     }
 
