@@ -42,8 +42,12 @@ public static class Program
             return;
         }
         var point = Vector3.zero;
-        if (words.Length == 4)
-            point = new Vector3(float.Parse(words[2], CultureInfo.InvariantCulture), float.Parse(words[3], CultureInfo.InvariantCulture), 0);
+        if (words.Length == 4 && !(float.TryParse(words[2], NumberStyles.Float, CultureInfo.InvariantCulture, out point.x)
+            && float.TryParse(words[3], NumberStyles.Float, CultureInfo.InvariantCulture, out point.y)))
+        {
+            Console.WriteLine("not a point: " + words[2] + " " + words[3]);
+            return;
+        }
         var data = new PointerEventData { pointerCurrentRaycast = new RaycastResult { worldPosition = point } };
         Host.Tap(target, data);
         // The ocean's click is an EventTrigger wiring in the scene.

@@ -72,6 +72,7 @@ public class AudioTrigger : MonoBehaviour
     {
         if (_source != null)
         {
+            StopAllCoroutines();
             _source.clip = clip;
             _source.loop = loop;
             _source.pitch = _pitchVariation.RandomValue();
@@ -110,11 +111,16 @@ public class AudioTrigger : MonoBehaviour
     {
         if (_source != null && _fadeTime > 0f)
         {
+            StopAllCoroutines();
             StartCoroutine(
                 Fade(_source.volume, 0f, _fadeTime, () => {
                     _source.Stop();
                 })
             );
+        }
+        else if (_source != null)
+        {
+            _source.Stop();
         }
     }
 

@@ -40,6 +40,7 @@ public class CameraShake : Aspect {
             transform.localEulerAngles = new Vector3(transform.localEulerAngles.x, y * _easeCurve.Evaluate(easeTime), x * _easeCurve.Evaluate(easeTime));
             elapsedTime += Time.deltaTime;
         } else {
+            transform.localEulerAngles = new Vector3(transform.localEulerAngles.x, 0, 0);
             _active = false;
         }
     }

@@ -93,6 +93,7 @@ public class Cloud : Aspect, IPointerClickHandler, IBeginDragHandler, IEndDragHa
 
 	public void SetState(Cloud.ID state)
 	{
+		_lastState = _currentState;
 		_currentState = _states[(int)state];
 		StopAllCoroutines();
 		if (_currentState.ID == ID.Rain)
@@ -115,7 +116,8 @@ public class Cloud : Aspect, IPointerClickHandler, IBeginDragHandler, IEndDragHa
 		if (_currentState.Behaviour != null)
 			_currentState.Behaviour.enabled = true;
 
-		StartCoroutine(Cooldown(_currentState));
+		if (_currentState.ID != ID.Idle)
+			StartCoroutine(Cooldown(_currentState));
 	}
 
 	public void OnPointerClick(PointerEventData eventData)

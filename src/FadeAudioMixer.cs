@@ -26,15 +26,15 @@ public class FadeAudioMixer : MonoBehaviour {
 	private WaitForEndOfFrame _waitFrame = new WaitForEndOfFrame();
 
 	private void Awake() {
-		if (this.ValidateInspectorField(_audioMixer) && _fadeInOnAwake) {
-			StartCoroutine(FadeVolumeAuto(-80.0f, 0.0f, _duration));
-		}
-
 		if (_slider != null) {
 			float dbVolume = 0.0f;
 
 			_audioMixer.GetFloat(_exposedFloat, out dbVolume);
 			_slider.value = Mathf.InverseLerp(-80.0f, 0.0f, dbVolume);
+		}
+
+		if (this.ValidateInspectorField(_audioMixer) && _fadeInOnAwake) {
+			StartCoroutine(FadeVolumeAuto(-80.0f, 0.0f, _duration));
 		}
 	}
 

@@ -24,6 +24,10 @@ public class HelpSystem : MonoBehaviour
         {
             _hideEvent = new UnityEvent();
         }
+    }
+
+    private void OnEnable()
+    {
         _hideEvent.AddListener(HideHint);
     }
 

@@ -73,7 +73,7 @@ public class Lightning : MonoBehaviour {
 	private IEnumerator GenerateLightning() {
 		while(true) {
 			GameObject target = GetClosestTarget();
-			if(IsWithinAngleRange(target.transform.position, _angleRange))
+			if(target == null || IsWithinAngleRange(target.transform.position, _angleRange))
 				Strike(target);
 
 			yield return Utility.Yielders.WaitForSeconds(_repeatTime.RandomValue());
@@ -89,7 +89,7 @@ public class Lightning : MonoBehaviour {
 		Vector3 start = transform.position;
 		Vector3 end = target.transform.position;
 		float distance = Vector3.Distance(start, end);
-		int pointCount = (int)(distance * _pointsPerUnit);
+		int pointCount = Mathf.Max(1, (int)(distance * _pointsPerUnit));
 
 		RenderLightning(pointCount, end);
 

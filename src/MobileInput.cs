@@ -13,7 +13,7 @@ public class MobileInput : InputModule {
     public override Vector2 GetDragDelta() {
         Vector2 dragDelta = Vector2.zero;
         
-        if (_blockChanged) {
+        if (_blockChanged && Input.touchCount > 0) {
             _blockChanged = false;
             _previousPointerPosition = Input.GetTouch(0).position;
         }

@@ -25,7 +25,7 @@ public class Rain : MonoBehaviour {
 	protected void Awake() {
 		_line = GetComponent<LineRenderer>();
 
-		if (this.ValidateInspectorField(_rainCollider)) {
+		if (this.ValidateInspectorField(_line)) {
 			_line.sortingOrder = 90;
 			_line.enabled = false;
 		}

@@ -48,7 +48,7 @@ public class ShootingstarEmitter : MonoBehaviour
 
 	void OnDrawGizmosSelected() {	
 		Gizmos.color = new Color32 (255, 140, 0, 200);
-		Gizmos.DrawWireCube(transform.localPosition , new Vector3(BoxWidth ,BoxHeight ,0 ));
+		Gizmos.DrawWireCube(transform.position , new Vector3(BoxWidth ,BoxHeight ,0 ));
 	}
 
 }

@@ -51,7 +51,7 @@ public class StarConstellationAspect : Aspect, IBeginDragHandler
                     OnSolved.Invoke(this);
                     OnSolved.RemoveAllListeners();
 
-                    StartCoroutine(Utility.LerpPositionOverTime(this.transform.localScale, this.transform.localScale * 0.5f, _snapTime, delegate (Vector3 x)
+                    StartCoroutine(Utility.LerpPositionOverTime(this.transform.localScale, Vector3.one * 0.5f, _snapTime, delegate (Vector3 x)
                     {
                         this.transform.localScale = x;
                     }));

@@ -78,7 +78,7 @@ public class StartCutscene : Aspect
             _camera.fieldOfView = Mathf.Lerp(startingFOV, target.FieldOfView, curveTime);
 
             // Interpolate arm rotation
-            _cameraArm.localEulerAngles = Vector3.Lerp(startArmRotation, target.ArmRotation, curveTime);
+            _cameraArm.localRotation = Quaternion.Slerp(Quaternion.Euler(startArmRotation), Quaternion.Euler(target.ArmRotation), curveTime);
 
             // Interval
             elapsedTime = elapsedTime + Time.deltaTime;

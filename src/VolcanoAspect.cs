@@ -24,10 +24,10 @@ public class VolcanoAspect : Aspect, IPointerClickHandler
         foreach (var particle in this.GetComponentsInChildren<ParticleSystem>())
         {
             particle.Stop();
-
-            _skeletonAnim.state.SetAnimation(0, "Idle", true);
-            _eruptionAudio.enabled = false;
         }
+
+        _skeletonAnim.state.SetAnimation(0, "Idle", true);
+        _eruptionAudio.enabled = false;
     }
 
     public override void OnDespawnAction()

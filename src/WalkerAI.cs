@@ -127,7 +127,7 @@ public class WalkerAI : MonoBehaviour {
         string randomIdleAnimation = _animationTrigger.IdleAnimations[RandomNumber];
         if (_idleSounds != null && _idleSounds.Length > 0)
         {
-            _Sound.Invoke(_idleSounds[RandomNumber], false);            
+            _Sound.Invoke(_idleSounds[RandomNumber % _idleSounds.Length], false);            
         }
         _animationTrigger.TriggerAnimation(randomIdleAnimation, true);
         yield return new WaitForSeconds(_idleTime.RandomValue());

@@ -57,7 +57,7 @@ public class AmbientTests : GameTest
         Slider slider = Add<Slider>(go, "value", 0.5f);
         FadeAudioMixer fader = Add<FadeAudioMixer>(go, "_audioMixer", mixer, "_exposedFloat", "Music", "_slider", slider, "_fadeInOnAwake", true);
         Host.Step();
-        Assert.Equal(0f, slider.value);
+        Assert.Equal(1f, slider.value);
         Run(1.1f);
         mixer.GetFloat("Music", out float music);
         Assert.Equal(0f, music);

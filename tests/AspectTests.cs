@@ -34,6 +34,10 @@ public class AspectTests : GameTest
         Assert.True(source.isPlaying && !source.loop);
         trigger.Pause();
         Assert.False(source.isPlaying);
+        Host.Set(trigger, "_fadeTime", 0f);
+        trigger.PlayFromDefaults(true);
+        aspect.OnDespawnAction();
+        Assert.False(source.isPlaying);
 
         Add<AudioAspect>(Obj("Mute")).OnPhaseAction();
         Assert.Contains(Logs, l => l.Contains("Mute: Attempting to play trigger audio play. Clip is null."));

@@ -125,6 +125,12 @@ public class PhaseTests : GameTest
         Assert.Equal(2, pool.Count);
         Assert.Equal(pinned.HighlightAttachPoint, pool[0].transform.parent);
         Assert.True(pool[0].activeSelf && pool[0].GetComponent<ParticleSystem>().isPlaying);
+
+        help.gameObject.SetActive(false);
+        help.gameObject.SetActive(true);
+        HelpSystem.Hide();
+        Run(2.1f);
+        Assert.True(button.interactable && !pool[0].activeSelf);
     }
 
     [Fact]

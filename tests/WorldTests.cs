@@ -19,8 +19,8 @@ public class WorldTests : GameTest
         AudioTrigger sound = Add<AudioTrigger>(cloud, "_source", Add<AudioSource>(cloud), "_defaultClips", new[] { _clip }, "_fadeTime", 0.5f);
         GameObject rain = Obj("Rain", cloud);
         rain.tag = "Rain";
-        Collider2D rainCollider = Add<Collider2D>(rain, "offset", new Vector2(0, -20), "size", new Vector2(10, 40));
-        Rain rainBehaviour = Add<Rain>(rain, "_rainCollider", rainCollider);
+        Add<Collider2D>(rain, "offset", new Vector2(0, -20), "size", new Vector2(10, 40));
+        Rain rainBehaviour = Add<Rain>(rain);
         GameObject storm = Obj("Storm", cloud);
         Lightning lightning = Add<Lightning>(storm, "_light", Add<Light>(storm), "_lightningSounds", new[] { _clip }, "_angleRange", 60f);
         Cloud.State State(Cloud.ID id, Color color, MonoBehaviour behaviour) =>
@@ -130,6 +130,11 @@ public class WorldTests : GameTest
         cloud.SetState(Cloud.ID.Storm);
         Assert.Equal(Cloud.ID.Storm, cloud.CurrentState);
         Assert.Equal("Storm", Playing(cloud.GetComponent<SkeletonAnimation>()));
+
+        cloud.SetState(Cloud.ID.Idle);
+        Run(3.1f);
+        Assert.Equal(Cloud.ID.Idle, cloud.CurrentState);
+        Assert.DoesNotContain(Logs, l => l.StartsWith("Exception"));
     }
 
     [Fact]
@@ -146,6 +151,8 @@ public class WorldTests : GameTest
         Run(0.5f);
         Collider2D rain = cloud.GetComponentInChildren<Rain>().GetComponent<Collider2D>();
         Assert.Equal(100f, rain.offset.y);
+        Assert.Equal(90, rain.GetComponent<LineRenderer>().sortingOrder);
+        Assert.DoesNotContain(Logs, l => l.StartsWith("Error"));
         Assert.True(plant.WasActivated);
         Assert.False(trigger.IsClickable);
 
@@ -166,9 +173,9 @@ public class WorldTests : GameTest
         GameObject go = Obj(name, null, (Vector3)Utility.GetPositionFromAngle(angle, 30));
         Add<Orbit>(go, "_angle", angle, "_height", 30f);
         Skeleton(go, 1f, "Idle", "Walk", "Wave");
-        SpineAnimationTrigger trigger = Add<SpineAnimationTrigger>(go, "_idleAnimations", new[] { "Idle" }, "_reactionAnimations", new[] { "Wave" });
+        SpineAnimationTrigger trigger = Add<SpineAnimationTrigger>(go, "_idleAnimations", new[] { "Idle", "Idle" }, "_reactionAnimations", new[] { "Wave" });
         Add<Renderer>(go);
-        return Add<WalkerAI>(go, "_secondAngle", secondAngle, "_animationTrigger", trigger, "_walkAnimation", "Walk",
+        return Add<WalkerAI>(go, "_secondAngle", secondAngle, "_animationTrigger", trigger, "_walkAnimation", "Walk", "_idleSounds", new[] { _clip },
             "_randomSpeed", new Range(6, 6), "_pingPongTime", new Range(5, 5), "_idleTime", new Range(1, 1), "_targetOffset", new Range(0, 0));
     }
 

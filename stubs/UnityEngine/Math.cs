@@ -16,6 +16,7 @@ namespace UnityEngine
         public static float Cos(float f) { return (float)Math.Cos(f); }
         public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
         public static float Abs(float f) { return Math.Abs(f); }
+        public static int Max(int a, int b) { return Math.Max(a, b); }
         public static float Clamp01(float value) { return Math.Clamp(value, 0f, 1f); }
         public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
         public static float InverseLerp(float a, float b, float value) { return a != b ? Clamp01((value - a) / (b - a)) : 0f; }
