@@ -109,18 +109,22 @@ public class AudioTrigger : MonoBehaviour
     /// <summary> Fades audio signal until its faded out, then stop audioclip on AudioSource. </summary>
     public void Stop()
     {
-        if (_source != null && _fadeTime > 0f)
+        if (_source != null)
         {
             StopAllCoroutines();
-            StartCoroutine(
-                Fade(_source.volume, 0f, _fadeTime, () => {
-                    _source.Stop();
-                })
-            );
-        }
-        else if (_source != null)
-        {
-            _source.Stop();
+
+            if (_fadeTime > 0f)
+            {
+                StartCoroutine(
+                    Fade(_source.volume, 0f, _fadeTime, () => {
+                        _source.Stop();
+                    })
+                );
+            }
+            else
+            {
+                _source.Stop();
+            }
         }
     }
 
