@@ -47,8 +47,8 @@ public class Cloud : Aspect, IPointerClickHandler, IBeginDragHandler, IEndDragHa
 
 	private void Awake()
 	{
-		ExtensionMethods.ValidateInspectorField(this, _animTrigger);
-		ExtensionMethods.ValidateInspectorField(this, _skeletonAnimation);
+		this.ValidateInspectorField(_animTrigger);
+		this.ValidateInspectorField(_skeletonAnimation);
 		_collider = GetComponent<Collider>();
 		for (int i = 1; i < _states.Length; i++)
 		{

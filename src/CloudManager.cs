@@ -10,7 +10,7 @@ public class CloudManager : Aspect
 	private int _lastCloudOrderInLayer;
 	private void Awake()
 	{
-		ExtensionMethods.ValidateInspectorField(this, _cloudPrefab);
+		this.ValidateInspectorField(_cloudPrefab);
 	}
 
 	public void SpawnCloud(Vector3 position)

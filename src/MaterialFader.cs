@@ -14,7 +14,7 @@ public class MaterialFader : Aspect
 	private void OnEnable()
 	{
 		_skeletonAni = GetComponentInChildren<SkeletonAnimation>();
-		ExtensionMethods.ValidateInspectorField(this, _skeletonAni);
+		this.ValidateInspectorField(_skeletonAni);
 
 		if (_fadeOnEnable)
 		{

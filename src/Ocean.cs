@@ -17,7 +17,7 @@ public class Ocean : Aspect
 
 	private void Awake()
 	{
-		ExtensionMethods.ValidateInspectorField(this, _cloudManager);
+		this.ValidateInspectorField(_cloudManager);
 	}
 
 	public void OnPointerClick(BaseEventData data)

@@ -50,14 +50,14 @@ public class Plant : Aspect, LightningTarget
 
 	private void Start()
 	{
-		if (ExtensionMethods.ValidateInspectorField(this, _skeletonAnim))
+		if (this.ValidateInspectorField(_skeletonAnim))
 		{
 			_skeletonAnim.state.SetAnimation(0, _spawnAnimation, false);
 			_skeletonAnim.timeScale = 0;
 		}
-		if (ExtensionMethods.ValidateInspectorField(this, _spineTrigger))
+		if (this.ValidateInspectorField(_spineTrigger))
 			_spineTrigger.IsClickable = false;
-		ExtensionMethods.ValidateInspectorField(this, _fx);
+		this.ValidateInspectorField(_fx);
 
 		StartCoroutine(LerpValueOverTime(0f, 1f, _fadeInDuration, a => _skeletonAnim.skeleton.a = a));
 	}

@@ -31,7 +31,7 @@ public class PuzzlePiece : Aspect, IBeginDragHandler, IEndDragHandler
         _orbit = GetComponent<Orbit>();
         _randomSpeed = Random.Range(.6f, 1.6f);
         _randomDirection = Random.value > .5f ? 1 : -1;
-        ExtensionMethods.ValidateInspectorField(this, _target);
+        this.ValidateInspectorField(_target);
     }
 
     protected void Update()
