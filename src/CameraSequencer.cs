@@ -85,7 +85,7 @@ public class CameraSequencer : Aspect {
         Quaternion startRotation = transform.rotation;
         float thisAngle = Utility.GetOrthographicAngle(_cameraArm.position);
         
-        Vector3 targetPosition = (Vector3)Utility.GetPositionFromAngle(thisAngle + target.AddAngle, targetHeight);
+        Vector3 targetPosition = Utility.GetPositionFromAngle(thisAngle + target.AddAngle, targetHeight);
         Quaternion targetRotation = Quaternion.FromToRotation(Vector3.zero - _cameraArm.position.SetZ(0), Vector3.zero - targetPosition) * startRotation;
 
         float startingDistance = _cameraArm.localPosition.z;
@@ -129,7 +129,7 @@ public class CameraSequencer : Aspect {
         }
 
         Quaternion startRotation = transform.rotation;
-        Vector3 targetPosition = (Vector3)Utility.GetPositionFromAngle(target.AddAngle, targetHeight);
+        Vector3 targetPosition = Utility.GetPositionFromAngle(target.AddAngle, targetHeight);
         Quaternion targetRotation = Quaternion.FromToRotation(Vector3.zero - _cameraArm.position.SetZ(0), Vector3.zero - targetPosition) * startRotation;
 
         float startingDistance = _cameraArm.localPosition.z;
@@ -170,7 +170,7 @@ public class CameraSequencer : Aspect {
     private void OnDrawGizmosSelected() {
         if ((_sequence != null) && (_sequence.Length > 0) && (_cameraArm != null)) {
 
-            Vector3 startPos = (Vector3)Utility.GetPositionFromAngle(_sequence[0].AddAngle, _sequence[0].Height);
+            Vector3 startPos = Utility.GetPositionFromAngle(_sequence[0].AddAngle, _sequence[0].Height);
             float prevAngle = Utility.GetOrthographicAngle(startPos);
             float prevHeight = _sequence[0].Height;
             Vector3 prevPos = startPos;
@@ -187,7 +187,7 @@ public class CameraSequencer : Aspect {
                 }
 
                 float angle = prevAngle + target.AddAngle;
-                Vector3 targetPosition = (Vector3)Utility.GetPositionFromAngle(angle, height);
+                Vector3 targetPosition = Utility.GetPositionFromAngle(angle, height);
                 Gizmos.color = Color.yellow;
                 Gizmos.DrawWireSphere(targetPosition, 2);
 
@@ -197,7 +197,7 @@ public class CameraSequencer : Aspect {
 
                     float thisAngle = Mathf.Lerp(prevAngle, angle, target.EaseCurve.Evaluate(time));
 
-                    Vector3 thisPos = (Vector3)Utility.GetPositionFromAngle(thisAngle, Mathf.Lerp(prevHeight, height, target.EaseCurve.Evaluate(time)));
+                    Vector3 thisPos = Utility.GetPositionFromAngle(thisAngle, Mathf.Lerp(prevHeight, height, target.EaseCurve.Evaluate(time)));
 
                     Color debugColor = Color.Lerp(Color.blue, Color.red, ((float)i / (_sequence.Length - 1)));
                     Debug.DrawLine(prevPos, thisPos, debugColor);

@@ -111,7 +111,7 @@ public class Lightning : MonoBehaviour {
 
 		_line.SetVertexCount(pointCount + 1);
 		for(int i = 0; i <= pointCount; ++i) {
-			Vector3 point = Vector3.Lerp(transform.position, targetPosition, (float)i / (float)pointCount);
+			Vector3 point = Vector3.Lerp(transform.position, targetPosition, (float)i / pointCount);
 
 			if(i != 0 && i != pointCount) {
 				Vector3 side = Vector3.Cross(targetPosition - transform.position, cameraForward);

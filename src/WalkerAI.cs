@@ -72,9 +72,9 @@ public class WalkerAI : MonoBehaviour {
 
     private void InitPingPong()
     {
-        _startPosition = (Vector3)Utility.GetPositionFromAngle(_firstAngle, GetComponent<Orbit>().Height);
+        _startPosition = Utility.GetPositionFromAngle(_firstAngle, GetComponent<Orbit>().Height);
         _startPosition = _startPosition.SetZ(0);
-        _endPosition = (Vector3)Utility.GetPositionFromAngle(_secondAngle, GetComponent<Orbit>().Height);
+        _endPosition = Utility.GetPositionFromAngle(_secondAngle, GetComponent<Orbit>().Height);
         _endPosition = _endPosition.SetZ(0);
         _currentTarget = _endPosition;
         _currentDirection = GetDirectionToTarget(transform.position, _currentTarget);
@@ -341,11 +341,11 @@ public class WalkerAI : MonoBehaviour {
     #region GIZMOS
     private void OnDrawGizmosSelected()
     {
-        Vector3 firstPosition = (Vector3)Utility.GetPositionFromAngle(_firstAngle, GetComponent<Orbit>().Height);
+        Vector3 firstPosition = Utility.GetPositionFromAngle(_firstAngle, GetComponent<Orbit>().Height);
         Gizmos.color = Color.cyan;
         Gizmos.DrawWireSphere(firstPosition, 1f);
 
-        Vector3 secondPosition = (Vector3)Utility.GetPositionFromAngle(_secondAngle, GetComponent<Orbit>().Height);
+        Vector3 secondPosition = Utility.GetPositionFromAngle(_secondAngle, GetComponent<Orbit>().Height);
         Gizmos.color = Color.red;
         Gizmos.DrawWireSphere(secondPosition, 1f);
 
