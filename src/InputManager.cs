@@ -18,11 +18,7 @@ public sealed class InputManager : MonoBehaviour {
     }
 
     private InputModule GetCurrentModule() {
-        InputModule result = null;
-
-
-        result = _mobileInput;
-
+        InputModule result = _mobileInput;
 
         if (result == null) {
             Debug.LogError(name + ": Not configured correctly or platform not supported.", this);

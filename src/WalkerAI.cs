@@ -216,11 +216,7 @@ public class WalkerAI : MonoBehaviour {
 
     private Vector3 GetRandomOffset(Vector3 target)
     {
-        Vector3 offsettedTarget = target;
-        offsettedTarget = target - new Vector3(_targetOffset.RandomValue(), _targetOffset.RandomValue(), 0);
-
-        return offsettedTarget;
-
+        return target - new Vector3(_targetOffset.RandomValue(), _targetOffset.RandomValue(), 0);
     }
 
     private bool OnRoad()
