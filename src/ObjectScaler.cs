@@ -16,11 +16,11 @@ public class ObjectScaler : Aspect
 
     private IEnumerator ScaleObject(Vector3 start, Vector3 target, float duration)
     {
-        float _elapsedTime = 0;
-        while (_elapsedTime < duration)
+        float elapsedTime = 0;
+        while (elapsedTime < duration)
         {
-            transform.localScale = Vector3.Lerp(start, target, _elapsedTime / duration);
-            _elapsedTime += Time.deltaTime;
+            transform.localScale = Vector3.Lerp(start, target, elapsedTime / duration);
+            elapsedTime += Time.deltaTime;
             yield return new WaitForEndOfFrame();
         }
         transform.localScale = target;

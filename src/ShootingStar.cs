@@ -40,14 +40,14 @@ public class ShootingStar : MonoBehaviour {
 	
 	//PRIVATE FUNCTIONS
 
-	private IEnumerator CalculateFlyShootingStar(float _lifetime, float _distance, float _height)
+	private IEnumerator CalculateFlyShootingStar(float lifetime, float distance, float height)
 	{
 		float ParabelTime = -1;
-		float localheight = _height * 0.05f;
+		float localheight = height * 0.05f;
 		while (ParabelTime < 1f) {
 			y = -localheight * (ParabelTime * ParabelTime);	
-			transform.localPosition = new Vector3 (ParabelTime * _distance+spawnpositionx, y + spawnpositiony, 0);
-			ParabelTime += Time.deltaTime / _lifetime * 2;
+			transform.localPosition = new Vector3 (ParabelTime * distance+spawnpositionx, y + spawnpositiony, 0);
+			ParabelTime += Time.deltaTime / lifetime * 2;
 			yield return new WaitForEndOfFrame ();
 		}
 		Destroy (transform.parent.gameObject, 1);

@@ -6,15 +6,15 @@ public class SizeParticles : MonoBehaviour {
 	public Color _Color = Color.white;
 
 	private void Awake() {
-		ParticleSystem _parentParticle = GetComponent<ParticleSystem> ();
-		_parentParticle.startSize = _parentParticle.startSize * _SizeMulti;
-		_parentParticle.startColor = _Color;
+		ParticleSystem parentParticle = GetComponent<ParticleSystem> ();
+		parentParticle.startSize = parentParticle.startSize * _SizeMulti;
+		parentParticle.startColor = _Color;
 		for (int i = 0; i < this.transform.childCount; i++) {
-			ParticleSystem _particle = 	this.transform.GetChild(i).GetComponent<ParticleSystem>();
-			if(_particle != null)
+			ParticleSystem particle = 	this.transform.GetChild(i).GetComponent<ParticleSystem>();
+			if(particle != null)
 			{
-				_particle.startSize = _particle.startSize * _SizeMulti;
-				_particle.startColor = _Color;
+				particle.startSize = particle.startSize * _SizeMulti;
+				particle.startColor = _Color;
 			}
 		}
 	}

@@ -55,8 +55,8 @@ public class SpineAnimationTrigger : MonoBehaviour {
 	public void TriggerRandomIdle(bool interrupt) {
 		if(_idleAnimations != null && _idleAnimations.Length > 0)
 		{
-			int _index = Random.Range(0, _idleAnimations.Length);
-			string anim = _idleAnimations[_index];
+			int index = Random.Range(0, _idleAnimations.Length);
+			string anim = _idleAnimations[index];
 			if (!string.IsNullOrEmpty(anim)) 
 			{
 				if (interrupt) {
@@ -64,7 +64,7 @@ public class SpineAnimationTrigger : MonoBehaviour {
 				} else {
 					_skeletonAnim.state.AddAnimation(0,anim, true, 0);
 				}
-				_currentIdleIndex = _index;
+				_currentIdleIndex = index;
 				_skeletonAnim.timeScale = _timeScale;
 			}
 		}
@@ -84,8 +84,8 @@ public class SpineAnimationTrigger : MonoBehaviour {
 		{
 			if(_reactionAnimations != null && _reactionAnimations.Length > 0)
 			{
-				int _index = Random.Range(0, _reactionAnimations.Length);
-				TriggerAnimation(_reactionAnimations[_index], false);
+				int index = Random.Range(0, _reactionAnimations.Length);
+				TriggerAnimation(_reactionAnimations[index], false);
 			}
 
 			if(_idleAnimations.Length > 0 && !string.IsNullOrEmpty(_idleAnimations[_currentIdleIndex]))
