@@ -48,7 +48,7 @@ public class WorldTests : GameTest
 
     private Plant Plant(string name, float angle, out SpineAnimationTrigger trigger)
     {
-        GameObject go = Obj(name, null, (Vector3)Utility.GetPositionFromAngle(angle, 30));
+        GameObject go = Obj(name, null, Utility.GetPositionFromAngle(angle, 30));
         go.tag = "LightningTarget";
         SkeletonAnimation skeleton = Skeleton(go, 1f, "Spawn", "Idle", "Zap");
         trigger = Add<SpineAnimationTrigger>(go, "_idleAnimations", new[] { "Idle" });
@@ -170,7 +170,7 @@ public class WorldTests : GameTest
 
     private WalkerAI Walker(string name, float angle, float secondAngle)
     {
-        GameObject go = Obj(name, null, (Vector3)Utility.GetPositionFromAngle(angle, 30));
+        GameObject go = Obj(name, null, Utility.GetPositionFromAngle(angle, 30));
         Add<Orbit>(go, "_angle", angle, "_height", 30f);
         Skeleton(go, 1f, "Idle", "Walk", "Wave");
         SpineAnimationTrigger trigger = Add<SpineAnimationTrigger>(go, "_idleAnimations", new[] { "Idle", "Idle" }, "_reactionAnimations", new[] { "Wave" });
@@ -265,7 +265,7 @@ public class WorldTests : GameTest
         Run(1.1f);
         Assert.Equal("Idle", Playing(skeleton));
 
-        walker.MoveTo((Vector3)Utility.GetPositionFromAngle(60, 35));
+        walker.MoveTo(Utility.GetPositionFromAngle(60, 35));
         Run(8f);
         Assert.InRange(orbit.Angle, 60f, 63f);
         Assert.Equal(35f, orbit.Height, 0);
